@@ -58,36 +58,36 @@ namespace Plugin
                 .Enrich.WithProperty("SourceName", "plugin")
                 .Enrich.WithProperty("ReleaseVersion", "0.1")
                 .Enrich.WithProperty("ReleaseType", "dev")
-                .WriteTo.Sentry(item =>
+                .WriteTo.Sentry(options =>
                 {
-                    item.Dsn = "https://public-key@sentry.braleria.example/0";
-                    item.SendDefaultPii = true;
-                    item.StackTraceMode = StackTraceMode.Enhanced;
-                    item.MaxBreadcrumbs = 100;
-                    item.Environment = "dev";
-                    item.Release = "0.1";
-                    item.MinimumBreadcrumbLevel = LogEventLevel.Information;
-                    item.MinimumEventLevel = LogEventLevel.Warning;
-                    item.DefaultTags.Add("ProjectName", "iiko-obmeno-premium");
-                    item.DefaultTags.Add("SourceName", "plugin");
-                    item.DefaultTags.Add("ReleaseVersion", "0.1");
-                    item.DefaultTags.Add("ReleaseType", "dev");
-                    AddIikoTags(item);
+                    options.Dsn = "https://public-key@sentry.braleria.example/0";
+                    options.SendDefaultPii = true;
+                    options.StackTraceMode = StackTraceMode.Enhanced;
+                    options.MaxBreadcrumbs = 100;
+                    options.Environment = "dev";
+                    options.Release = "0.1";
+                    options.MinimumBreadcrumbLevel = LogEventLevel.Information;
+                    options.MinimumEventLevel = LogEventLevel.Warning;
+                    options.DefaultTags.Add("ProjectName", "iiko-obmeno-premium");
+                    options.DefaultTags.Add("SourceName", "plugin");
+                    options.DefaultTags.Add("ReleaseVersion", "0.1");
+                    options.DefaultTags.Add("ReleaseType", "dev");
+                    AddIikoTags(options);
                 })
                 .WriteTo.IikoSink()
                 .CreateLogger();
         }
 
-        private static void AddIikoTags(Sentry.Serilog.SentrySerilogOptions item)
+        private static void AddIikoTags(Sentry.Serilog.SentrySerilogOptions options)
         {
             // Needs the host context to exist already, so this can only run inside plugin
             // construction, not earlier.
             var terminal = PluginContext.Operations.GetHostTerminal();
-            item.DefaultTags.Add("TerminalId", terminal.Id.ToString());
-            item.DefaultTags.Add("TerminalName", terminal.Name);
+            options.DefaultTags.Add("TerminalId", terminal.Id.ToString());
+            options.DefaultTags.Add("TerminalName", terminal.Name);
             var restaurant = PluginContext.Operations.GetHostRestaurant();
-            item.DefaultTags.Add("RestaurantName", restaurant.Name);
-            item.DefaultTags.Add("DepartmentCode", restaurant.DepartmentCode);
+            options.DefaultTags.Add("RestaurantName", restaurant.Name);
+            options.DefaultTags.Add("DepartmentCode", restaurant.DepartmentCode);
         }
 
         /// <summary>
